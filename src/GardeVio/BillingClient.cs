@@ -1,4 +1,3 @@
-using com.amazon.device.iap.cpt;
 using GardeVio.Common;
 using GardeVio.Entity;
 using System;

@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using System.Security;
 using System.Security.Cryptography;
 using SimpleJSON;
-using P31RestKit;
 using GardeVio.Common;
 using GardeVio.Entity;
 using Prime31;
-using Facebook;
 using System.Text;
 
 namespace GardeVio

@@ -11,6 +11,7 @@ using Prime31;
 using SimpleJSON;
 
 using GardeVio;
+using GardeVio.Common;
 
 namespace GardeVio
 {
