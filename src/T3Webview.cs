@@ -21,8 +21,8 @@ public class T3Webview : UniWebView
 	public T3Webview.DelegateLoadComplete _delegateLoadComplete = null;
 
 	/// <summary>
-	/// Mirrors only the last value passed to Visible; it is not updated when the load handler shows
-	/// the view or when the close handler lets it close.
+	/// Whether the view shows: set by Visible, by the load handler that shows the view and by the
+	/// close handler that lets it close.
 	/// </summary>
 	private bool _bVisible = false;
 
@@ -92,6 +92,7 @@ public class T3Webview : UniWebView
 		if (success)
 		{
 			webView.Show();
+			_bVisible = true;
 
 			if (_delegateLoadComplete != null)
 			{
@@ -127,6 +128,7 @@ public class T3Webview : UniWebView
 		}
 
 		// Returning true lets the view close after the close callback has run.
+		_bVisible = false;
 		return true;
 	}
 }

@@ -32,6 +32,22 @@ namespace GardeVio.Tests
         }
 
         [Fact]
+        public void T3WebviewIsVisibleOnceLoadedAndNotOnceClosed()
+        {
+            T3Webview view = T3Webview.Instantiate(game);
+            bool closed = false;
+            view._delegateClose = () => closed = true;
+            view.url = "http://testapp.gameportal.example/Default.aspx";
+            view.Load();
+            Assert.False(view.IsVisible());
+            Assert.True(Player.RunUntil(() => view.IsVisible()));
+            view.ClickCloseButton();
+            Assert.True(closed);
+            Assert.False(view.IsVisible());
+            Assert.Null(GameObject.Find("web"));
+        }
+
+        [Fact]
         public void T3WebView2LoadsAPageAndHandsPageMessagesToItsParent()
         {
             GameBehaviour parent = game.GetComponent<GameBehaviour>();
