@@ -495,6 +495,7 @@ namespace GardeVio
         	DebugLog.Log("###### ResponseGoogleLogin");
         	string LoginID = System.Text.Encoding.UTF8.GetString(_pLoginID, 0, _lenLoginID);
             string LoginToken = System.Text.Encoding.UTF8.GetString(_pLoginToken, 0, _LenToken);
+            SuccessGooglePlus(LoginID, LoginToken);
         }
 		
 		private void LoginFail(string message)

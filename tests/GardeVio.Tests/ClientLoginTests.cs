@@ -162,6 +162,17 @@ namespace GardeVio.Tests
         }
 
         [Fact]
+        public void ResponseGoogleLoginRegistersTheDecodedAccount()
+        {
+            byte[] id = Encoding.UTF8.GetBytes("native@gmail.com");
+            byte[] token = Encoding.UTF8.GetBytes("native-token");
+            Outcome login = Outcome.Login();
+            Client.instance.ResponseGoogleLogin(0, id.Length, id, token.Length, token);
+            string[] member = login.Succeeds().ExtraValue.Split('|');
+            Assert.Equal("native@gmail.com|" + member[2], AES.Decrypt(PlayerPrefs.GetString("GardeVioGooglePlusLoginInfo"), Secret, CipherMode.ECB));
+        }
+
+        [Fact]
         public void LoginPageFacebookMessageSignsTheDevicesFacebookUserIn()
         {
             FacebookCombo.deviceUser = "{\"id\":\"fb-1\",\"name\":\"Fb Player\",\"email\":\"fb@example.com\",\"gender\":\"male\"}";
