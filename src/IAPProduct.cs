@@ -1,6 +1,6 @@
 /*
  * Holds one store product's details, copied from a GoogleSkuInfo, and splits its formatted price
- * into a currency symbol and the remaining text.
+ * into the currency symbol before its first digit and the remaining text.
  */
 using System;
 
@@ -35,11 +35,14 @@ public class IAPProduct {
 		public IAPProduct(GoogleSkuInfo prod) {
 				productId = prod.productId;
 				title = prod.title;
-				// Treats the first character as the symbol, so "$0.99" gives price "0.99" and
-				// symbol "$". A symbol longer than one character is split after its first
-				// character, and an empty price makes Substring throw.
-				price = prod.price.Substring(1);
-				currencySymbol = prod.price.Substring(0, 1);
+				// The symbol is the text before the first digit, so "US$0.99" gives symbol "US$"
+				// and price "0.99"; an empty price gives two empty strings.
+				int digit = 0;
+				while (digit < prod.price.Length && !char.IsDigit(prod.price[digit])) {
+						digit++;
+				}
+				price = prod.price.Substring(digit);
+				currencySymbol = prod.price.Substring(0, digit);
 				description = prod.description;
 				currencyCode = prod.priceCurrencyCode;
 		}

@@ -236,10 +236,16 @@ namespace GardeVio {
                 SPGResult message = new SPGResult();
                 message.Result = "0";
                 message.ExtraValue = error;
+                if (OnResponseConsumePurchaseAndroidSuccess != null) {
+                    OnResponseConsumePurchaseAndroidSuccess(message);
+                }
             } else {
                 SPGResult message = new SPGResult();
                 message.Result = "-1";
                 message.ExtraValue = error;
+                if (OnResponseConsumePurchaseAndroidFail != null) {
+                    OnResponseConsumePurchaseAndroidFail(message);
+                }
             }
         }
         /// <summary>

@@ -79,6 +79,17 @@ namespace GardeVio.Tests
             Assert.Equal("-99", fail.Result);
         }
 
+        [Theory]
+        [InlineData("US$0.99", "US$", "0.99")]
+        [InlineData("₩1,200", "₩", "1,200")]
+        [InlineData("", "", "")]
+        public void IAPProductSplitsThePriceAtItsFirstDigit(string storePrice, string symbol, string price)
+        {
+            IAPProduct product = new IAPProduct(new GoogleSkuInfo { productId = "gem_100", price = storePrice });
+            Assert.Equal(symbol, product.currencySymbol);
+            Assert.Equal(price, product.price);
+        }
+
         [Fact]
         public void DebugLogWritesOnlyWithLoggingOn()
         {
