@@ -897,11 +897,13 @@ namespace GardeVio
 		{
 			this.OnResponseUploadSuccess = success;
 			this.OnResponseUploadFail = fail;			
+			ImageVideoContactPicker.PickerEventListener.onImageSelect += OnImageSelect;
 			ImageVideoContactPicker.AndroidPicker.BrowseImage();
 		}
 		
 		private void OnImageSelect(string imgPath)
 		{
+			ImageVideoContactPicker.PickerEventListener.onImageSelect -= OnImageSelect;
 			MonoBehaviour mb_Login = MonoBehaviour.FindObjectOfType<MonoBehaviour>();
 			mb_Login.StartCoroutine(FileUpload(imgPath));
 		}
@@ -919,6 +921,7 @@ namespace GardeVio
 			else{
 				
 				DebugLog.Log("Open file error: "+localFile.error);
+				UploadResult("-99", localFile.error);
 				yield break; // stop the coroutine here
 			}
 			
@@ -927,12 +930,27 @@ namespace GardeVio
 			
 			WWW upload = new WWW( strUrl, postForm );
 			yield return upload;
-			if(upload.error == null)
+			if(upload.error == null) {
 				
 				DebugLog.Log("upload done :" + upload.text);
-			else
+				UploadResult("0", upload.text);
+			} else {
 				
 				DebugLog.Log("Error during upload: " + upload.error);
+				UploadResult("-99", upload.error);
+			}
+		}
+		
+		private void UploadResult(string result, string extraValue)
+		{
+			SPGResult sPGResult = new SPGResult();
+			sPGResult.Result = result;
+			sPGResult.ExtraValue = extraValue;
+			if (result.Equals("0")) {
+				OnResponseUploadSuccess (sPGResult);
+			} else {
+				OnResponseUploadFail (sPGResult);
+			}
 		}
 		
 		public void GuestRegisterLogin ()

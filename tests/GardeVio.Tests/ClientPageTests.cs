@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using ImageVideoContactPicker;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +112,38 @@ namespace GardeVio.Tests
             Client.instance.OpenDataTransfer(LoggedIn(), empty.Ok, empty.No);
             LoadedPage().Navigate("uniwebview://datatransferauth?transferInfo=");
             Assert.Equal("-99", empty.Succeeds().Result);
+        }
+
+        [Fact]
+        public void UploadMediaFileSendsThePickedImage()
+        {
+            string image = Path.Combine(Path.GetTempPath(), "gardevio-profile.png");
+            File.WriteAllBytes(image, new byte[] { 137, 80, 78, 71, 0, 255 });
+            AndroidPicker.pickedImage = image;
+            Outcome upload = new Outcome();
+            Client.instance.UploadMediaFile(upload.Ok, upload.No);
+            Assert.Equal("0|gardevio-profile.png|6", upload.Succeeds().ExtraValue);
+            Assert.Equal(File.ReadAllBytes(image), portal.uploads["gardevio-profile.png"]);
+
+            AndroidPicker.pickedImage = image + ".missing";
+            Outcome missing = new Outcome();
+            Client.instance.UploadMediaFile(missing.Ok, missing.No);
+            Assert.Equal("-99", missing.Fails().Result);
+        }
+
+        [Fact]
+        public void UserPageUploadMediaMessageUploadsTheProfileImage()
+        {
+            string image = Path.Combine(Path.GetTempPath(), "gardevio-spot.png");
+            File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
+            AndroidPicker.pickedImage = image;
+            NewMember("upload@example.com");
+            Outcome upload = new Outcome();
+            Client.instance.OnResponseUploadSuccess = upload.Ok;
+            Client.instance.OnResponseUploadFail = upload.No;
+            Client.instance.OpenSpot(LoggedIn(), (r) => { }, (r) => { });
+            LoadedPage().Navigate("uniwebview://UploadMedia?pageName=profile");
+            Assert.Equal("0|gardevio-spot.png|3", upload.Succeeds().ExtraValue);
         }
     }
 }
