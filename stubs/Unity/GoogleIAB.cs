@@ -59,11 +59,9 @@ public static class GoogleIAB
 {
     public static List<GoogleSkuInfo> products = new List<GoogleSkuInfo>();
     private static readonly List<GooglePurchase> purchases = new List<GooglePurchase>();
-    private static string publicKey;
 
-    public static void init(string key)
+    public static void init(string publicKey)
     {
-        publicKey = key;
     }
 
     public static void queryInventory(string[] skus)

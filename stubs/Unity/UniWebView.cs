@@ -25,8 +25,6 @@ public struct UniWebViewEdgeInsets
 
 public class UniWebViewMessage
 {
-    public string rawMessage { get; private set; }
-    public string scheme { get; private set; }
     public string path { get; private set; }
     public Dictionary<string, string> args { get; private set; }
 
@@ -35,10 +33,7 @@ public class UniWebViewMessage
     /// </summary>
     public UniWebViewMessage(string rawMessage)
     {
-        this.rawMessage = rawMessage;
-        int schemeEnd = rawMessage.IndexOf("://", StringComparison.Ordinal);
-        scheme = rawMessage.Substring(0, schemeEnd);
-        string rest = rawMessage.Substring(schemeEnd + 3);
+        string rest = rawMessage.Substring(rawMessage.IndexOf("://", StringComparison.Ordinal) + 3);
         int query = rest.IndexOf('?');
         path = query < 0 ? rest : rest.Substring(0, query);
         args = new Dictionary<string, string>();

@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
+            GameObject go = obj as GameObject;
             if (go == null || go.destroyed) return;
             go.destroyed = true;
             Player.scene.Remove(go);
@@ -192,7 +192,7 @@ namespace UnityEngine
         /// One frame: the replies queued before it, then one step of each waiting coroutine. An
         /// exception is logged and the frame goes on, as in the player.
         /// </summary>
-        public static void Frame()
+        private static void Frame()
         {
             List<Action> actions = later;
             later = new List<Action>();

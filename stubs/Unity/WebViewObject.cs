@@ -19,7 +19,6 @@ public class WebViewObject : MonoBehaviour
     public bool hideTodayCheckBox { get; private set; }
     public bool hideTodayChecked { get; private set; }
     public int[] margins { get; private set; }
-    public string page { get; private set; }
     public bool terminated { get; private set; }
 
     public void Init(Action<string> callback)
@@ -50,7 +49,6 @@ public class WebViewObject : MonoBehaviour
     {
         yield return www;
         if (www.error != null) yield break;
-        page = www.text;
         Send("OnPageFinished");
     }
 
