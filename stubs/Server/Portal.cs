@@ -116,11 +116,12 @@ namespace PortalStandIn
         private void Handle(HttpListenerContext context)
         {
             string path = context.Request.Url.AbsolutePath;
-            MemoryStream body = new MemoryStream();
-            context.Request.InputStream.CopyTo(body);
+            MemoryStream stream = new MemoryStream();
+            context.Request.InputStream.CopyTo(stream);
+            byte[] body = stream.ToArray();
             string reply;
-            NameValueCollection form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body.ToArray()));
-            if (path == "/App/UploadImgFiles") reply = Upload(context.Request.ContentType, body.ToArray());
+            NameValueCollection form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+            if (path == "/App/UploadImgFiles") reply = Upload(context.Request.ContentType, body);
             else if (path == "/App/AppMainEventGetPar.aspx") reply = EventKeys(form["ClientAppID"] ?? context.Request.QueryString["ClientAppID"]);
             else if (pages.Contains(path)) reply = "<html><head><meta charset=\"utf-8\"><title>" + path + "</title></head><body><h1>" + path + "</h1></body></html>";
             else if (path.StartsWith("/Member/") || path.StartsWith("/Game/") || path.StartsWith("/Push/") || path.StartsWith("/Billing/"))
