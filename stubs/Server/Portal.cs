@@ -127,6 +127,8 @@ namespace PortalStandIn
             else if (path.StartsWith("/Member/") || path.StartsWith("/Game/") || path.StartsWith("/Push/") || path.StartsWith("/Billing/"))
             {
                 reply = Api(path, form);
+                // The SDK reads a member reply's six fields, result|message|UserID|AuthToken|UserType|UserKey, before its result.
+                if (path == "/Member/Register" || path == "/Member/Check") reply += new string('|', Math.Max(0, 6 - reply.Split('|').Length));
             }
             else
             {
@@ -170,7 +172,7 @@ namespace PortalStandIn
                 case "/Member/Register":
                     return Register(field);
                 case "/Member/Check":
-                    if (member == null || member.AuthToken != field("AuthToken")) return "11|login expired||||";
+                    if (member == null || member.AuthToken != field("AuthToken")) return "11|login expired";
                     return Line("0|checked", member);
                 case "/Game/Check":
                     return string.IsNullOrEmpty(app.inspection) ? "0|open" : "1|" + app.inspection;

@@ -57,6 +57,11 @@ namespace GardeVio.Tests
             Client.instance.MemberCheck(data, check.Ok, check.No);
             Assert.Equal("11", check.Fails().Result);
             Assert.False(PlayerPrefs.HasKey("GardeVioMember"));
+
+            Outcome unknownType = Outcome.Login();
+            data.UserType = "7";
+            Client.instance.Register(data, null, null);
+            Assert.Equal("10", unknownType.Fails().Result);
         }
 
         [Fact]
