@@ -716,6 +716,11 @@ namespace GardeVio
 		
 		private void SpotClose()
 		{
+			if (null != _web)
+			{
+				_web.Clear();     
+				_web = null;
+			}
 			SPGResult sPGResult = new SPGResult();
 			sPGResult.Result = "-100";
 			sPGResult.ExtraValue = "User Canceled";
@@ -801,6 +806,11 @@ namespace GardeVio
 		
 		private void DataTransferClose()
 		{
+			if (null != _web)
+			{
+				_web.Clear();     
+				_web = null;
+			}
 			SPGResult sPGResult = new SPGResult();
 			sPGResult.Result = "-100";
 			sPGResult.ExtraValue = "User Canceled";
@@ -1095,7 +1105,7 @@ namespace GardeVio
 			DebugLog.Log("RegisterSuccess " + message);
 			var temp = message.Split('|');
 			var result = temp [0];
-			var userType = temp [4];
+			var userType = temp.Length > 4 ? temp [4] : string.Empty;
 			if (result.Equals ("0")) {
 					GardeVio.Entity.Common entityComm = new GardeVio.Entity.Common ();
 					entityComm.UserType = "5";
@@ -1151,7 +1161,7 @@ namespace GardeVio
 			DebugLog.Log("MemberCheckSuccess " + message);
 			var temp = message.Split('|');
 			var result = temp [0];
-			var userType = temp [4];
+			var userType = temp.Length > 4 ? temp [4] : string.Empty;
 			if (result.Equals ("0")) {
                 
 				if(userType.Equals("4")){
@@ -1310,7 +1320,7 @@ namespace GardeVio
 			SPGResult sPGResult = new SPGResult();
 			sPGResult.Result = "-99";
 			sPGResult.ExtraValue = strError;
-			OnResponseGameRegisterFail (sPGResult);
+			OnResponseLoginFail (sPGResult);
 		}
 		
 		

@@ -127,7 +127,7 @@ namespace PortalStandIn
             else if (path.StartsWith("/Member/") || path.StartsWith("/Game/") || path.StartsWith("/Push/") || path.StartsWith("/Billing/"))
             {
                 reply = Api(path, form);
-                // The SDK reads a member reply's six fields, result|message|UserID|AuthToken|UserType|UserKey, before its result.
+                // A member reply has six fields, result|message|UserID|AuthToken|UserType|UserKey, errors too.
                 if (path == "/Member/Register" || path == "/Member/Check") reply += new string('|', Math.Max(0, 6 - reply.Split('|').Length));
             }
             else

@@ -175,6 +175,20 @@ namespace GardeVio.Tests
             Client.instance.ResponseGoogleLogin(0, id.Length, id, token.Length, token);
             string[] member = login.Succeeds().ExtraValue.Split('|');
             Assert.Equal("native@gmail.com|" + member[2], AES.Decrypt(PlayerPrefs.GetString("GardeVioGooglePlusLoginInfo"), Secret, CipherMode.ECB));
+
+            string proxy = Environment.GetEnvironmentVariable(WWW.ProxyVariable);
+            Environment.SetEnvironmentVariable(WWW.ProxyVariable, null);
+            try
+            {
+                byte[] offline = Encoding.UTF8.GetBytes("offline@gmail.com");
+                Outcome failed = Outcome.Login();
+                Client.instance.ResponseGoogleLogin(0, offline.Length, offline, token.Length, token);
+                Assert.Equal("-99", failed.Fails().Result);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(WWW.ProxyVariable, proxy);
+            }
         }
 
         [Fact]
