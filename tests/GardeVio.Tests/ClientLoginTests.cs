@@ -127,18 +127,7 @@ namespace GardeVio.Tests
             LoadedPage().ClickCloseButton();
             Assert.Equal("-100", closed.Fails().Result);
 
-            string proxy = Environment.GetEnvironmentVariable(WWW.ProxyVariable);
-            Environment.SetEnvironmentVariable(WWW.ProxyVariable, null);
-            try
-            {
-                Outcome failed = Outcome.Login();
-                Client.instance.Login();
-                Assert.Equal("-99", failed.Fails().Result);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(WWW.ProxyVariable, proxy);
-            }
+            Assert.Equal("-99", LoginFailsOffline(() => Client.instance.Login()).Result);
         }
 
         [Fact]
@@ -176,19 +165,8 @@ namespace GardeVio.Tests
             string[] member = login.Succeeds().ExtraValue.Split('|');
             Assert.Equal("native@gmail.com|" + member[2], AES.Decrypt(PlayerPrefs.GetString("GardeVioGooglePlusLoginInfo"), Secret, CipherMode.ECB));
 
-            string proxy = Environment.GetEnvironmentVariable(WWW.ProxyVariable);
-            Environment.SetEnvironmentVariable(WWW.ProxyVariable, null);
-            try
-            {
-                byte[] offline = Encoding.UTF8.GetBytes("offline@gmail.com");
-                Outcome failed = Outcome.Login();
-                Client.instance.ResponseGoogleLogin(0, offline.Length, offline, token.Length, token);
-                Assert.Equal("-99", failed.Fails().Result);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(WWW.ProxyVariable, proxy);
-            }
+            byte[] offline = Encoding.UTF8.GetBytes("offline@gmail.com");
+            Assert.Equal("-99", LoginFailsOffline(() => Client.instance.ResponseGoogleLogin(0, offline.Length, offline, token.Length, token)).Result);
         }
 
         [Fact]

@@ -68,6 +68,25 @@ namespace GardeVio.Tests
             return login.Succeeds().ExtraValue.Split('|');
         }
 
+        /// <summary>
+        /// Runs a login call with no route to the portal and returns the failure it ends in.
+        /// </summary>
+        protected static SPGResult LoginFailsOffline(Action call)
+        {
+            string proxy = Environment.GetEnvironmentVariable(WWW.ProxyVariable);
+            Environment.SetEnvironmentVariable(WWW.ProxyVariable, null);
+            try
+            {
+                Outcome failed = Outcome.Login();
+                call();
+                return failed.Fails();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(WWW.ProxyVariable, proxy);
+            }
+        }
+
         protected static GardeVio.Entity.Common LoggedIn()
         {
             GardeVio.Entity.Common data = new GardeVio.Entity.Common();
