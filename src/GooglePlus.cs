@@ -205,11 +205,11 @@ public class GooglePlus : MonoBehaviour {
     /// <summary>
     /// The string passed in is handed to subscribers unchanged.
     /// </summary>
-    private void onQuestCompleted(string questreWard) {
-        DebugLog.Log("###### onQuestCompleted : " + questreWard);
+    private void onQuestCompleted(string questReward) {
+        DebugLog.Log("###### onQuestCompleted : " + questReward);
         if (onQuestCompletedEvent != null) {
             Debug.Log("###### onQuestCompleted : success");
-            onQuestCompletedEvent(questreWard);
+            onQuestCompletedEvent(questReward);
         } else {
             Debug.Log("###### onQuestCompleted : null");
         }

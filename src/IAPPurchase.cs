@@ -38,15 +38,15 @@ public class IAPPurchase
 	/// <summary>
 	/// Constructor.
 	/// </summary>
-	/// <param name="sku">Google's IPurchase item.</param>
-	public IAPPurchase( GooglePurchase sku )
+	/// <param name="purchase">Google's IPurchase item.</param>
+	public IAPPurchase( GooglePurchase purchase )
 	{
 		// Copies the four fields whose names match from the Google purchase, so error stays null;
 		// the parameterless constructor leaves all five null.
-		this.productId = sku.productId;
-		this.orderId = sku.orderId;
-		this.purchaseToken = sku.purchaseToken;
-		this.developerPayload = sku.developerPayload;
+		this.productId = purchase.productId;
+		this.orderId = purchase.orderId;
+		this.purchaseToken = purchase.purchaseToken;
+		this.developerPayload = purchase.developerPayload;
 	}
 
 }

@@ -20,9 +20,9 @@ public class T3WWW
 
 	private MonoBehaviour _mono;
 
-	public T3WWW(MonoBehaviour go, DelegateSuccess delegateSuccess, DelegateError delegateError)
+	public T3WWW(MonoBehaviour mono, DelegateSuccess delegateSuccess, DelegateError delegateError)
 	{
-		_mono = go;
+		_mono = mono;
 		_delegateSuccess = delegateSuccess;
 		_delegateError = delegateError;
 	}

@@ -58,14 +58,14 @@ public class T3Webview : UniWebView
 
 	public static T3Webview Instantiate(GameObject goParent)
 	{
-		GameObject goItemBackground = new GameObject();
-		goItemBackground.transform.parent = goParent.transform;
-		goItemBackground.name = "web";
-		T3Webview btn = goItemBackground.AddComponent<T3Webview>();
+		GameObject goWeb = new GameObject();
+		goWeb.transform.parent = goParent.transform;
+		goWeb.name = "web";
+		T3Webview web = goWeb.AddComponent<T3Webview>();
 
-		btn.Init();
+		web.Init();
 
-		return btn;
+		return web;
 	}
 
 	public void Visible(bool bVisible)

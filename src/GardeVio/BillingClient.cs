@@ -157,15 +157,15 @@ namespace GardeVio {
             string developerPayload = string.Format("{0}|{1}|{2}|{3}", orderNo , this.userId , this.gameKey, productId);
 
             DebugLog.Log("purchaseConsumableProduct #####################################" + productId + " " + developerPayload);
-            IAP.purchaseConsumableProduct(productId, developerPayload, (didSucceed, error) => {
+            IAP.purchaseConsumableProduct(productId, developerPayload, (didSucceed, purchase) => {
                
 
                 if (didSucceed) {
                     IAPPurchase info = new IAPPurchase();
-                    info.orderId = error.orderId;
-                    info.productId = error.productId;
-                    info.purchaseToken = error.purchaseToken;
-                    info.developerPayload = error.developerPayload;
+                    info.orderId = purchase.orderId;
+                    info.productId = purchase.productId;
+                    info.purchaseToken = purchase.purchaseToken;
+                    info.developerPayload = purchase.developerPayload;
 
                     this.purchaseInfo = info;
 
@@ -183,12 +183,12 @@ namespace GardeVio {
                 else {
                     SPGResult message = new SPGResult();
                     message.Result = "-1";
-                    message.ExtraValue = error.error;
+                    message.ExtraValue = purchase.error;
                     OnResponsePurchaseConsumableProductFail(message);
                 }
-                DebugLog.Log("purchasing product #####################################" + productId + " result: " + didSucceed + " result: " + error);
+                DebugLog.Log("purchasing product #####################################" + productId + " result: " + didSucceed + " result: " + purchase);
                 if (!didSucceed) {
-                    DebugLog.Log("purchase error: " + error);
+                    DebugLog.Log("purchase error: " + purchase);
                 }
             });
         }
@@ -635,7 +635,7 @@ namespace GardeVio {
         }
         #endregion
 
-        #region BillingbBonus
+        #region BillingBonus
         /// <summary>
         /// 보너스 지급 요청
         /// 

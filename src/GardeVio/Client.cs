@@ -1532,12 +1532,12 @@ namespace GardeVio
 			}
 		}
 		
-		private void SuccessQuestCompleted(string questreWard)
+		private void SuccessQuestCompleted(string questReward)
 		{
-			DebugLog.Log("SuccessQuestCompleted  " + questreWard);
+			DebugLog.Log("SuccessQuestCompleted  " + questReward);
 			SPGResult sPGResult = new SPGResult();
 			sPGResult.Result = "0";
-			sPGResult.ExtraValue = questreWard;
+			sPGResult.ExtraValue = questReward;
 			OnResponseQuestCompletedSuccess (sPGResult);			
 		}
 		

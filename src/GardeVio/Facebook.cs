@@ -54,10 +54,10 @@ namespace GardeVio
 
             DebugLog.Log("Login#### => ");
 
-            string[] playmaker = new string[] {"email", "public_profile", "user_friends", "read_friendlists" };
+            string[] permissions = new string[] {"email", "public_profile", "user_friends", "read_friendlists" };
 
             FacebookCombo.init();
-            FacebookCombo.loginWithReadPermissions( playmaker );
+            FacebookCombo.loginWithReadPermissions( permissions );
             
         }
 
