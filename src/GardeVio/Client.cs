@@ -354,7 +354,7 @@ namespace GardeVio
 				
 				var getdata = message.args["registerInfo"].Split('|');
 				GardeVio.Entity.Common entityComm = new GardeVio.Entity.Common ();
-				entityComm.UserType = "5";
+				entityComm.UserType = login_userType.ToString();
 				entityComm.UserID = getdata [2];
 				entityComm.AuthToken = getdata [3];
 				MemberCheck (entityComm, null, null);
@@ -406,7 +406,7 @@ namespace GardeVio
 
 				var getdata = message.args["loginInfo"].Split('|');
 				GardeVio.Entity.Common entityComm = new GardeVio.Entity.Common ();
-				entityComm.UserType = "5";
+				entityComm.UserType = login_userType.ToString();
 				entityComm.UserID = getdata [2];
 				entityComm.AuthToken = getdata [3];
 				MemberCheck (entityComm, null, null);
@@ -441,7 +441,7 @@ namespace GardeVio
 			sPGResult.ExtraValue = strAccountName + "|" + strAccessToken;
 			
 			GardeVio.Entity.Common entityComm = new GardeVio.Entity.Common ();
-			entityComm.UserType = "5";
+			entityComm.UserType = login_userType.ToString();
 			entityComm.AuthToken = strAccessToken;
 			entityComm.UserEmail = strAccountName;
 			entityComm.SnsType = 11;
@@ -570,17 +570,16 @@ namespace GardeVio
 			this.EventParam = astrParam;
 			
 			string baseURL = "http://" + this.GetAppDomain() + "/App/AppMainEvent.aspx";
-			string tempPath = astrParam;
-			if (tempPath.Length > 0) 
+			if (astrParam.Length > 0) 
 			{
-				string[] temp = tempPath.Split ('|');
+				string[] temp = astrParam.Split ('|');
 				this._web = T3Webview.Instantiate(this._GameObject);
 				this._web._delegateSuccess = new T3Webview.DelegateSuccess(EventSuccess);
 				this._web._delegateError = new T3Webview.DelegateError(EventFail);
 				this._web._delegateClose = new T3Webview.DelegateClose(BannerClose);
 				this._web.url = string.Format ("{0}?eventpostKey={1}",
 											   baseURL,
-				                               temp [0].ToString());
+				                               temp [0]);
 				this._web.Load();
 				this._web.Show();
 			}
@@ -635,7 +634,7 @@ namespace GardeVio
 			
 					this._web.url = string.Format ("{0}?eventpostKey={1}",
 					                               baseURL,
-					                               temp [iSeq].ToString());
+					                               temp [iSeq]);
 					this._web.Load();
 					this._web.Show();
 					iSeq ++;
@@ -867,7 +866,7 @@ namespace GardeVio
 			
 			JSONClass json = new JSONClass();
 			json.Add ("ZoneID", this.zoneId.ToString ());
-			json.Add ("UserType", "5");
+			json.Add ("UserType", login_userType.ToString());
 			string encStr = json.ToString ();
 			
 			encStr = AES.Encrypt (encStr, this.clientAppSecrete, CipherMode.ECB);
@@ -1008,9 +1007,6 @@ namespace GardeVio
 					entityComm.AuthToken = temp [3];
 					MemberCheck (entityComm, null, null);
 			} else {
-				SPGResult sPGResult = new SPGResult();
-				sPGResult.Result = result;
-				sPGResult.ExtraValue = message;
 				GuestRegisterLoginFail (message);	
 			}
 		}
@@ -1105,10 +1101,9 @@ namespace GardeVio
 			DebugLog.Log("RegisterSuccess " + message);
 			var temp = message.Split('|');
 			var result = temp [0];
-			var userType = temp.Length > 4 ? temp [4] : string.Empty;
 			if (result.Equals ("0")) {
 					GardeVio.Entity.Common entityComm = new GardeVio.Entity.Common ();
-					entityComm.UserType = "5";
+					entityComm.UserType = login_userType.ToString();
 					entityComm.UserID = temp [2];
 					entityComm.AuthToken = temp [3];
 					if(!string.IsNullOrEmpty(tmpGooglePlusLoginSuccessAccount)){
@@ -1281,8 +1276,8 @@ namespace GardeVio
 			JSONClass json = new JSONClass ();
 			json.Add ("UserType", data.UserType.ToString ());
 			json.Add ("UserID", data.UserID);
-			json.Add ("ZoneID", ((int)this.zoneId).ToString ());
-			json.Add ("OS", ((int)this.os).ToString ());
+			json.Add ("ZoneID", this.zoneId.ToString ());
+			json.Add ("OS", this.os.ToString ());
 			json.Add ("CharacterName", data.CharacterName);		
 			json.Add ("UTC", "");
 
@@ -1479,7 +1474,7 @@ namespace GardeVio
 			
 			JSONClass json = new JSONClass();
 			json.Add ("ZoneID", this.zoneId.ToString ());
-			json.Add ("UserType", "5");
+			json.Add ("UserType", login_userType.ToString());
 			string encStr = json.ToString ();
 			
 			encStr = AES.Encrypt (encStr, this.clientAppSecrete, CipherMode.ECB);
@@ -1498,7 +1493,7 @@ namespace GardeVio
 			if (temp [0].Equals ("0")) {
 			SPGResult sPGResult = new SPGResult();
 			sPGResult.Result = temp[0];
-			sPGResult.ExtraValue = responseData.Split ('|')[1];
+			sPGResult.ExtraValue = temp[1];
 			OnResponseCurrentUTCTimeSuccess (sPGResult);
 			} else {
 				CurrentUTCTimeError (responseData);
